@@ -1,0 +1,17 @@
+using UnityEngine;
+
+/**
+ * Constant upward movement.
+ */
+public class Movement : MonoBehaviour {
+    public float speed = 10;
+
+	void Start () {
+		
+	}
+
+	void Update () {
+        // Moves 5 units per second along local up, independent of frame rate.
+        transform.Translate(new Vector2(0f, 5f * Time.deltaTime));
+	}
+}
