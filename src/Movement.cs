@@ -11,7 +11,7 @@ public class Movement : MonoBehaviour {
 	}
 
 	void Update () {
-        // Moves 5 units per second along local up, independent of frame rate.
-        transform.Translate(new Vector2(0f, 5f * Time.deltaTime));
+        // Moves speed units per second along local up, independent of frame rate.
+        transform.Translate(new Vector2(0f, speed * Time.deltaTime));
 	}
 }

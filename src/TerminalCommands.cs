@@ -21,7 +21,10 @@ public class TerminalCommands {
         "commands"
       },
       callback = (Dictionary<string,object> _) => {
-        Terminal.PushMessage("You called help!");
+        foreach (var command in Commands) {
+          var parameters = command.parameters == null ? "" : string.Concat(command.parameters.Select(p => " <" + p.name + ">"));
+          Terminal.PushMessage(string.Join("|", command.triggeringValues) + parameters + " - " + command.description);
+        }
       }
     },
     new TerminalCommandDefinition{
