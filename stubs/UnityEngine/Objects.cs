@@ -129,11 +129,14 @@ namespace UnityEngine
             Engine.roots.Add(this);
         }
 
-        internal GameObject(string name, bool atRoot)
+        /// <summary>
+        /// An object outside the scene until it is placed; copies are made this way.
+        /// </summary>
+        internal GameObject(string name, bool active)
         {
             this.name = name;
             components.Add(new Transform { gameObject = this });
-            activeInHierarchy = atRoot;
+            activeInHierarchy = active;
         }
 
         internal override bool Alive => !destroyed;
