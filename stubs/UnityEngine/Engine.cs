@@ -162,8 +162,8 @@ namespace UnityEngine
                 Send(behaviour, "OnDisable");
             }
 
-            if (deactivated) {
-                coroutines.RemoveAll(c => ReferenceEquals(c.owner, component));
+            if (deactivated && component is MonoBehaviour script) {
+                script.StopAllCoroutines();
             }
         }
 
