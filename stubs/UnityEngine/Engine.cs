@@ -39,16 +39,19 @@ namespace UnityEngine
                 }
             }
 
-            List<MonoBehaviour> running = Running();
+            // One walk of the scene serves the rest of the frame; what a script deactivates on the
+            // way is skipped.
+            List<Component> active = ActiveObjects().SelectMany(o => o.components).ToList();
+            List<MonoBehaviour> running = active.OfType<MonoBehaviour>().Where(b => b.enabledSelf).ToList();
             Call(running, "FixedUpdate");
 
-            foreach (Component component in ActiveObjects().SelectMany(o => o.components).ToList()) {
-                if (!(component is Behaviour behaviour) || behaviour.enabledSelf) {
+            foreach (Component component in active) {
+                if (component.gameObject.activeInHierarchy && (!(component is Behaviour behaviour) || behaviour.enabledSelf)) {
                     component.Tick(Time.deltaTime);
                 }
             }
 
-            Triggers();
+            Triggers(active.OfType<Collider2D>().Where(c => c.enabledSelf && c.gameObject.activeInHierarchy).ToList());
             Call(running, "Update");
 
             foreach (Coroutine coroutine in coroutines.ToList()) {
@@ -187,9 +190,8 @@ namespace UnityEngine
                 : wait is WaitForSecondsRealtime realWait ? Time.realTime + realWait.seconds : 0;
         }
 
-        private static void Triggers()
+        private static void Triggers(List<Collider2D> colliders)
         {
-            List<Collider2D> colliders = ActiveObjects().SelectMany(o => o.components).OfType<Collider2D>().Where(c => c.enabledSelf).ToList();
             var now = new HashSet<(Collider2D, Collider2D)>();
 
             for (int i = 0; i < colliders.Count; i++) {
