@@ -39,9 +39,11 @@ public class NavMeshAirlockManagement : MonoBehaviour
     {
 
         try {
-            // The parse ignores case. An unknown name throws ArgumentException, which is reported
-            // on the terminal.
-            NavMeshAirlockManagement.SetZoneSealState((Zones) Enum.Parse(typeof(Zones), zone.ToString(), true), zoneSealed);
+            // The parse ignores case and also takes numbers. An unknown name, or a number that is no
+            // zone, throws ArgumentException, which is reported on the terminal.
+            Zones parsedZone = (Zones) Enum.Parse(typeof(Zones), zone.ToString(), true);
+            if (!Enum.IsDefined(typeof(Zones), parsedZone)) throw new ArgumentException();
+            NavMeshAirlockManagement.SetZoneSealState(parsedZone, zoneSealed);
             // The message echoes the zone name as it was typed.
             Terminal.PushMessage((zoneSealed ? "Sealed " : "Opened ") + zone.ToString() + " zone.");
         } catch (ArgumentException) {

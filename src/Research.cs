@@ -1,5 +1,6 @@
 using UnityEngine;
 using System.Xml;
+using System.Globalization;
 using System.Collections.Generic;
 
 public class Research : MonoBehaviour
@@ -45,7 +46,7 @@ public class Research : MonoBehaviour
             ResearchItem item = new ResearchItem {
                 id = id,
                 name = node["name"].InnerText,
-                time = float.Parse(node["time"].InnerText),
+                time = float.Parse(node["time"].InnerText, CultureInfo.InvariantCulture),
                 childResearch = childResearch,
             };
 

@@ -1,5 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
+using System.Collections.Generic;
 
 public class ResearchRenderer : MonoBehaviour
 {
@@ -7,6 +8,8 @@ public class ResearchRenderer : MonoBehaviour
     private const float RESEARCH_ITEM_SIZE_Y = 70;
 
     public GameObject researchItemTemplate;
+
+    private HashSet<string> renderedIds = new HashSet<string>();
 
     private void Start()
     {
@@ -19,16 +22,24 @@ public class ResearchRenderer : MonoBehaviour
     }
 
     /// <summary>
-    /// Depth maps to the column, and sibling order adds to the parent's row. Child i of an item at
-    /// (1,2) goes to (2,2+i).
+    /// Depth maps to the column. The first child shares its parent's row, and each later child goes
+    /// below the rows taken by its earlier siblings' subtrees. An item listed under several parents
+    /// is drawn under the first only. Returns the number of rows the subtree takes.
     /// </summary>
-    private void RenderRecursive(ResearchItem item, int xPos, int yPos)
+    private int RenderRecursive(ResearchItem item, int xPos, int yPos)
     {
+        if (!renderedIds.Add(item.id)) {
+            return 0;
+        }
+
         AddUIItem(item.name, item.time, xPos, yPos);
 
+        int rows = 0;
         for (int i = 0; i < item.childResearch.Count; i++) {
-            RenderRecursive(Research.GetResearchItemById(item.childResearch[i]), xPos + 1, yPos + i);
+            rows += RenderRecursive(Research.GetResearchItemById(item.childResearch[i]), xPos + 1, yPos + rows);
         }
+
+        return Mathf.Max(rows, 1);
     }
 
     private GameObject AddUIItem(string label, float time, int xPos, int yPos)

@@ -208,7 +208,7 @@ public class TerminalCommands {
     }
 
     // Check to see if command exists
-    TerminalCommandDefinition command = FindCommand(parameters[0], context);
+    TerminalCommandDefinition command = FindCommand(parameters.FirstOrDefault() ?? string.Empty, context);
 
     // Execute command
     Dictionary<string, object> userParams = new Dictionary<string, object>();

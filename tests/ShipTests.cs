@@ -1,6 +1,9 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
+using System.IO;
 using System.Linq;
+using System.Reflection;
 using UnityEngine;
 using UnityEngine.AI;
 using UnityEngine.UI;
@@ -203,6 +206,49 @@ public class ShipTests
 
         Host.Click("ResearchToggle");
         Assert.Null(GameObject.Find("ResearchPanel"));
+    }
+
+    [Fact]
+    public void ResearchPanelGivesEachItemOneTileAndItsOwnRowsInAnyCulture()
+    {
+        string file = Path.Combine(AppContext.BaseDirectory, "Resources", "Data", "Research.xml");
+        string shipped = File.ReadAllText(file);
+        CultureInfo culture = CultureInfo.CurrentCulture;
+        CultureInfo comma = (CultureInfo) CultureInfo.InvariantCulture.Clone();
+        comma.NumberFormat.NumberDecimalSeparator = ",";
+        comma.NumberFormat.NumberGroupSeparator = ".";
+        try {
+            File.WriteAllText(file, "<research>" + Item("a", "1.5", "b", "c") + Item("b", "2", "d", "e") + Item("c", "3", "f", "e")
+                + Item("d", "4") + Item("e", "5") + Item("f", "6") + "</research>");
+            ForgetResearch();
+            CultureInfo.CurrentCulture = comma;
+
+            Assert.Equal(1.5f, Research.RootResearchItem.time);
+            Host.Click("ResearchToggle");
+            Host.Wait(Host.Frame);
+
+            var items = GameObject.Find("ResearchPanel").transform.Cast<Transform>().ToDictionary(t => t.Find("ResearchName").GetComponent<Text>().text, t => t.localPosition);
+            Assert.Equal(new[] { "A", "B", "C", "D", "E", "F" }, items.Keys.OrderBy(k => k));
+            Assert.Equal(new Vector3(540, -70, 0), items["E"]);
+            Assert.Equal(new Vector3(270, -140, 0), items["C"]);
+            Assert.Equal(new Vector3(540, -140, 0), items["F"]);
+        } finally {
+            CultureInfo.CurrentCulture = culture;
+            File.WriteAllText(file, shipped);
+            ForgetResearch();
+        }
+    }
+
+    private static string Item(string id, string time, params string[] children)
+    {
+        return "<item id=\"" + id + "\"><name>" + id.ToUpper() + "</name><time>" + time + "</time><child-research>"
+            + string.Concat(children.Select(c => "<id>" + c + "</id>")) + "</child-research></item>";
+    }
+
+    private static void ForgetResearch()
+    {
+        typeof(Research).GetField("researches", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+        typeof(Research).GetField("firstResearch", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
     }
 
     [Fact]

@@ -112,6 +112,7 @@ namespace UnityEngine
 
         public static float Clamp(float value, float min, float max) => value < min ? min : value > max ? max : value;
         public static int FloorToInt(float f) => (int) Math.Floor(f);
+        public static int Max(int a, int b) => Math.Max(a, b);
     }
 
     public static class Random
