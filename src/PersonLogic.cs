@@ -10,9 +10,9 @@ public class PersonLogic : MonoBehaviour
 {
     public LifeState State { get; set; }
 
-    private static Color _c0 = new Color(0, 1, 0);
-    private static Color _c1 = new Color(1, 0, 0);
-    private static Color _c2 = new Color(0.1f, 0.1f, 0.1f);
+    private static Color _healthyColor = new Color(0, 1, 0);
+    private static Color _infectedColor = new Color(1, 0, 0);
+    private static Color _deadColor = new Color(0.1f, 0.1f, 0.1f);
     private static Color _c3 = new Color(1, 1, 1);
 
     /// <summary>
@@ -125,7 +125,7 @@ public class PersonLogic : MonoBehaviour
             InfectionChance = _infectionTimer * 0.25f;
 
             if (_infectionTimer == 1f) {
-                SetPersonColor(_c2);
+                SetPersonColor(_deadColor);
                 _agent.enabled = false;
                 State = LifeState.Dead;
                 // The state is no longer Living, so later writes return early and population drops
@@ -134,7 +134,7 @@ public class PersonLogic : MonoBehaviour
 
                 ShipResources.ChangeResourceAmount(ResourceTypes.Population, -1);
             } else {
-                SetPersonColor(Color.Lerp(_c0, _c1, _infectionTimer));
+                SetPersonColor(Color.Lerp(_healthyColor, _infectedColor, _infectionTimer));
             }
         }
     }
