@@ -17,7 +17,7 @@ public class DestroyByContact : MonoBehaviour
         }
 
         // The explosion spawns at this object's pose, then both colliding objects are removed.
-        GameObject newExplosion = (GameObject) Instantiate(explosion, transform.position, transform.rotation);
+        Instantiate(explosion, transform.position, transform.rotation);
         Destroy(other.gameObject);
         Destroy(gameObject);
     }

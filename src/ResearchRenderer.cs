@@ -44,7 +44,7 @@ public class ResearchRenderer : MonoBehaviour
 
     private GameObject AddUIItem(string label, float time, int xPos, int yPos)
     {
-        GameObject newItem = (GameObject) Instantiate(researchItemTemplate);
+        GameObject newItem = Instantiate(researchItemTemplate);
         newItem.transform.Find("ResearchName").GetComponent<Text>().text = label;
         newItem.transform.Find("ResearchCost").GetComponent<Text>().text = "Time: " + time + " hrs";
 

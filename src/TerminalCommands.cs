@@ -80,7 +80,7 @@ public class TerminalCommands {
       },
       requiredParameters = 1,
       callback = (Dictionary<string,object> param) => {
-        NavMeshAirlockManagement.SetZoneSealStateTerminal((string)param["zone"], true);
+        NavMeshAirlockManagement.SetZoneSealStateTerminal(param["zone"], true);
       }
     },
     new TerminalCommandDefinition {
@@ -99,7 +99,7 @@ public class TerminalCommands {
       },
       requiredParameters = 1,
       callback = (Dictionary<string,object> param) => {
-        NavMeshAirlockManagement.SetZoneSealStateTerminal((string)param["zone"], false);
+        NavMeshAirlockManagement.SetZoneSealStateTerminal(param["zone"], false);
       }
     },
     new TerminalCommandDefinition {
