@@ -6,9 +6,10 @@ public class NavMeshAirlockManagement : MonoBehaviour
 {
     private static List<AirlockData> airlocks = new List<AirlockData>();
     /// <summary>
-    /// One flag per Zones value, indexed by its integer value, so Zones values must stay below 8.
+    /// One flag per Zones value, indexed by its integer value, so Zones values must stay below
+    /// ZoneMeta.NUM_ZONES.
     /// </summary>
-    private static bool[] sealedZones = new bool[8];
+    private static bool[] sealedZones = new bool[ZoneMeta.NUM_ZONES];
 
     private void Start()
     {
